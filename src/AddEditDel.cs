@@ -92,6 +92,7 @@ namespace Framework.UI.baWinControls
                 this.baAddButton.Name = "baAddButton";
                 this.baAddButton.Size = new System.Drawing.Size(110, 23);
                 this.baAddButton.TabIndex = 0;
+                this.baAddButton.Text = "Add";
                 this.baAddButton.Click += new System.EventHandler(this.AddButton_Click);
                 // 
                 // baEditButton
@@ -103,6 +104,7 @@ namespace Framework.UI.baWinControls
                 this.baEditButton.Name = "baEditButton";
                 this.baEditButton.Size = new System.Drawing.Size(110, 23);
                 this.baEditButton.TabIndex = 1;
+                this.baEditButton.Text = "Edit";
                 this.baEditButton.Click += new System.EventHandler(this.EditButton_Click);
                 // 
                 // baDeleteButton
@@ -114,6 +116,7 @@ namespace Framework.UI.baWinControls
                 this.baDeleteButton.Name = "baDeleteButton";
                 this.baDeleteButton.Size = new System.Drawing.Size(110, 23);
                 this.baDeleteButton.TabIndex = 2;
+                this.baDeleteButton.Text = "Delete";
                 this.baDeleteButton.Click += new System.EventHandler(this.DeleteButton_Click);
                 // 
                 // baConfirmButton
@@ -125,6 +128,7 @@ namespace Framework.UI.baWinControls
                 this.baConfirmButton.Name = "baConfirmButton";
                 this.baConfirmButton.Size = new System.Drawing.Size(110, 23);
                 this.baConfirmButton.TabIndex = 3;
+                this.baConfirmButton.Text = "Confirm";
                 this.baConfirmButton.Click += new System.EventHandler(this.ConfirmButton_Click);
                 // 
                 // AddEditDel

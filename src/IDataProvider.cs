@@ -2,7 +2,6 @@ using System.Windows.Forms;
 using System.Data.OleDb;
 using System.Data.SqlClient;
 using Framework.Lib;
-using Framework.DS;
 
 namespace Framework.UI.baWinControls
 {

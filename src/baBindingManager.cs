@@ -351,7 +351,7 @@ namespace Framework.UI.baWinControls
                                 SaveRowData(this.OriginalValue);
                                 try
                                 {
-                                    this.AddNew();	
+                                    this.Position = this.List.IndexOf(this.AddNew());
                                 }
                                 finally
                                 {

@@ -62,6 +62,7 @@ namespace Framework.UI.baWinControls
         public baGrid()
             : base()
         {
+            DataError += new DataGridViewDataErrorEventHandler(baGrid_DataError);
         }
 
         ~baGrid()
