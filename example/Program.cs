@@ -63,8 +63,9 @@ namespace Example
             data.Tables.Add(productTable);
             categories.DataSource = categoryTable;
             products.DataSource = productTable;
-            // The relation refetches the products while the categories are in its own states.
+            // The relation refetches the products while both managers are in its own states.
             categories.DefaultTransactionState = TransactionStateKind.MoreRecords;
+            products.DefaultTransactionState = TransactionStateKind.MoreRecords;
             categories.FetchData += (s, e) => categoryTable.Merge(seedCategories);
             products.FetchData += (s, e) =>
             {
@@ -82,8 +83,16 @@ namespace Example
             tree.Behaviour = ComponentUsage.Browse;
             tree.BindingManager = categories;
             nameBox.SetBounds(240, 10, 220, 23);
+            nameBox.Behaviour = ComponentUsage.Edit;
+            nameBox.BindingManager = categories;
+            nameBox.TextField = "Name";
             combo.SetBounds(470, 10, 220, 23);
+            combo.Behaviour = ComponentUsage.Browse;
+            combo.BindingManager = categories;
+            combo.TextField = "Name";
+            combo.ValueField = "Id";
             bar.Location = new Point(237, 40);
+            bar.BindingManager = categories;
             grid.SetBounds(240, 80, 450, 310);
             grid.AllowUserToAddRows = false;
             grid.EnableHeaderForeColor = SystemColors.ControlText;
@@ -109,17 +118,6 @@ namespace Example
         {
             base.OnLoad(e);
             relation.Bind();
-            // Handlers run in the order they subscribed: these follow the relation's, so the
-            // state a click sets is the last they are told.
-            nameBox.Behaviour = ComponentUsage.Edit;
-            nameBox.BindingManager = categories;
-            nameBox.TextField = "Name";
-            combo.Behaviour = ComponentUsage.Browse;
-            combo.BindingManager = categories;
-            combo.TextField = "Name";
-            combo.ValueField = "Id";
-            bar.BindingManager = categories;
-            categories.Refresh();
         }
 
         // A second click on the pressed button cancels.
