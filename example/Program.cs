@@ -8,7 +8,7 @@ using Framework.UI.baWinControls.Designer;
 
 namespace Example
 {
-    /// <summary>Categories: a root has ParentId -1.</summary>
+    /// <summary>Categories: a root has ParentId -1, and a new one starts with an empty name.</summary>
     public class CategoryTable : DataTable
     {
         public CategoryTable() : base("Category")
@@ -17,7 +17,7 @@ namespace Example
             id.AutoIncrement = true;
             id.AutoIncrementSeed = 100;
             Columns.Add("ParentId", typeof(int)).DefaultValue = -1;
-            Columns.Add("Name", typeof(string));
+            Columns.Add("Name", typeof(string)).DefaultValue = "";
             PrimaryKey = new[] { id };
         }
     }
@@ -63,7 +63,7 @@ namespace Example
             data.Tables.Add(productTable);
             categories.DataSource = categoryTable;
             products.DataSource = productTable;
-            // The relation refetches the products while both managers are in its own states.
+            // A browsing state, so that Bind leaves the controls enabled.
             categories.DefaultTransactionState = TransactionStateKind.MoreRecords;
             products.DefaultTransactionState = TransactionStateKind.MoreRecords;
             categories.FetchData += (s, e) => categoryTable.Merge(seedCategories);
@@ -75,6 +75,13 @@ namespace Example
             categories.AddConfirmed += (s, e) => WriteBack(false);
             categories.EditConfirmed += (s, e) => WriteBack(false);
             categories.DeleteConfirmed += (s, e) => WriteBack(true);
+            // The tree learns of a confirmed delete through its own protocol, while its selection
+            // is still on the deleted category's node.
+            categories.TransactionStateChanged += (s, was, will) =>
+            {
+                if (was.TransactionState == TransactionStateKind.Delete && will.TransactionState == TransactionStateKind.Confirm)
+                    tree.TransactionState = TransactionStateKind.Del;
+            };
 
             tree.SetBounds(10, 10, 220, 380);
             tree.ValueField = "Id";
@@ -104,9 +111,9 @@ namespace Example
 
             relation.MasterBindingManager = categories;
             relation.DetailBindingManager = products;
-            relation.MasterPrimaryKey = "Id";
             relation.DetailForeignKey = "CategoryId";
-            relation.Relation = RelationKind.MasterDetail;
+            // Choosing a product moves the categories to its category.
+            relation.Relation = RelationKind.Lookup;
 
             bar.AddClick += (s, e) => Toggle(e, TransactionStateKind.Add);
             bar.EditClick += (s, e) => Toggle(e, TransactionStateKind.Edit);
@@ -120,18 +127,35 @@ namespace Example
             relation.Bind();
         }
 
-        // A second click on the pressed button cancels.
+        // A second click on the pressed button cancels. A new category is a child of the current
+        // one, whose node is opened first so that its children are loaded before the new node joins.
         void Toggle(AddEditDelEventArgs e, TransactionStateKind state)
         {
             if (e.TransactionState == state)
                 Finish(TransactionStateKind.Cancel);
+            else if (state == TransactionStateKind.Add)
+            {
+                object parentId = categories["Id"];
+                if (tree.SelectedNode != null)
+                    tree.SelectedNode.Expand();
+                categories.TransactionState = state;
+                categories["ParentId"] = parentId;
+            }
             else
                 categories.TransactionState = state;
         }
 
+        // After a confirmed add or edit the tree is told through its own protocol: Undo leaving
+        // New adds the current row as a node, Undo leaving Find relabels the selected node.
         void Finish(TransactionStateKind state)
         {
+            TransactionStateKind was = categories.TransactionState;
             categories.TransactionState = state;
+            if (state == TransactionStateKind.Confirm && (was == TransactionStateKind.Add || was == TransactionStateKind.Edit))
+            {
+                categories.TransactionState = was == TransactionStateKind.Add ? TransactionStateKind.New : TransactionStateKind.Find;
+                categories.TransactionState = TransactionStateKind.Undo;
+            }
             categories.TransactionState = categories.DefaultTransactionState;
         }
 

@@ -258,7 +258,7 @@ namespace Framework.UI.baWinControls {
             switch (value) {
               case TransactionStateKind.Del :
                 if (SelectedNode != null)
-                  Nodes.Remove(SelectedNode);
+                  SelectedNode.Remove();
                 break;
               case TransactionStateKind.Undo :
               case TransactionStateKind.Save :

@@ -135,6 +135,28 @@ namespace Framework.UI.baWinControls.Tests
         }
 
         [Fact]
+        public void TreeUndoLeavingFindRelabelsAndDelRemovesTheSelectedChildNode()
+        {
+            baBindingManager manager = Fixtures.Fetched();
+            baTreeView tree = Fixtures.Tree<baTreeView>(manager, "Id");
+
+            using (Fixtures.Show(tree))
+            {
+                manager.Bind();
+                manager.Find(3);
+                manager.TransactionState = TransactionStateKind.Edit;
+                manager["Name"] = "Fiction";
+                manager.TransactionState = TransactionStateKind.Confirm;
+                manager.TransactionState = TransactionStateKind.Find;
+                manager.TransactionState = TransactionStateKind.Undo;
+                Assert.Equal("Fiction", tree.Nodes[0].Nodes[0].Text);
+
+                tree.TransactionState = TransactionStateKind.Del;
+                Assert.Empty(tree.Nodes[0].Nodes);
+            }
+        }
+
+        [Fact]
         public void FindNodeByIdOpensTheCollapsedParents()
         {
             DataProviderDatabase provider = new DataProviderDatabase("Id", "ParentId", "Name");
