@@ -62,6 +62,7 @@ namespace Framework.UI.baWinControls
 		{
             if (disposing)
             {
+                this.BindingManager = null;
                 if (components != null) 
                 {
                     components.Dispose();
@@ -257,6 +258,8 @@ namespace Framework.UI.baWinControls
             {
                 try
                 {
+                    if (this.oBindingManager != null)
+                        this.oBindingManager.TransactionStateChanged -= oBindingManager_TransactionStateChanged;
                     this.oBindingManager = value;
                     if (this.oBindingManager != null)
                         this.oBindingManager.TransactionStateChanged += oBindingManager_TransactionStateChanged;

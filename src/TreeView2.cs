@@ -52,8 +52,8 @@ namespace Framework.UI.baWinControls
       get{return _dbInfo.parent_id;}
     }
     public string Text{
-      get{return _dbInfo.Text;}
-      set{_dbInfo.Text=value;}
+      get{return base.Text;}
+      set{base.Text=_dbInfo.Text=value;}
     }
   }
     

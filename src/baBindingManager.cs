@@ -148,7 +148,7 @@ namespace Framework.UI.baWinControls
                     if (value == null)
                         this.oDataSource = null;
                     else
-				    if (value.GetType().BaseType == typeof(DataTable))
+				    if (value is DataTable)
                     {
                         base.DataSource = ((DataTable)value).DataSet;
                         this.DataMember = ((DataTable)value).TableName;
@@ -524,7 +524,7 @@ namespace Framework.UI.baWinControls
         #region ClearDatasource
         public void ClearDatasource()
         {
-            if (this.DataSource != null && this.DataSource.GetType().BaseType == typeof(DataTable))
+            if (this.DataSource is DataTable)
             {
                 if (((DataTable)this.DataSource).Rows.Count > 0)
                 {

@@ -50,6 +50,7 @@ namespace Framework.UI.baWinControls
       {
         try
         {
+          if (oBindingManager!=null) oBindingManager.TransactionStateChanged-=new TransactionStateChangeEventHandler(oBindingManager_TransactionStateChanged);
           oBindingManager=value;
           if (value!=null)
           {

@@ -77,11 +77,12 @@ namespace Framework.UI.baWinControls
             }
             set
             {
-                // Assigning null stores null but leaves DataSource and any earlier subscription as
-                // they were. Each non-null assignment adds one more TransactionStateChanged
-                // handler and removes none.
+                // Assigning null stores null but leaves DataSource as it was. The handler on the
+                // previous manager is removed before the new one is added.
                 try
                 {
+                    if (oBindingManager != null)
+                        oBindingManager.TransactionStateChanged -= new TransactionStateChangeEventHandler(oBindingManager_TransactionStateChanged);
                     oBindingManager = value;
 
                     if (value != null)
@@ -167,9 +168,10 @@ namespace Framework.UI.baWinControls
         }
 
         /// <summary>
-        /// This property and the next five disabled colours default to the system ButtonFace
-        /// colour. The default is cached on first read, whether a designer or OnEnabledChanged does
-        /// that read.
+        /// This property and the disabled alternate and selection back colours default to the system
+        /// ButtonFace colour, and all the disabled fore colours to GrayText, so disabled text stays
+        /// readable. The default is cached on first read, whether a designer or OnEnabledChanged
+        /// does that read.
         /// </summary>
         [Category("StateBehaviors")]
         public Color DisableBackColor
@@ -191,7 +193,7 @@ namespace Framework.UI.baWinControls
             get
             {
                 if (disableForeColor == Color.Empty)
-                    disableForeColor = Color.FromKnownColor(KnownColor.ButtonFace);
+                    disableForeColor = Color.FromKnownColor(KnownColor.GrayText);
                 return disableForeColor;
             }
             set
@@ -219,7 +221,7 @@ namespace Framework.UI.baWinControls
             get
             {
                 if (disableAlternateForeColor == Color.Empty)
-                    disableAlternateForeColor = Color.FromKnownColor(KnownColor.ButtonFace);
+                    disableAlternateForeColor = Color.FromKnownColor(KnownColor.GrayText);
                 return disableAlternateForeColor;
             }
             set
@@ -247,7 +249,7 @@ namespace Framework.UI.baWinControls
             get
             {
                 if (disableSelectionForeColor == Color.Empty)
-                    disableSelectionForeColor = Color.FromKnownColor(KnownColor.ButtonFace);
+                    disableSelectionForeColor = Color.FromKnownColor(KnownColor.GrayText);
                 return disableSelectionForeColor;
             }
             set
@@ -256,8 +258,8 @@ namespace Framework.UI.baWinControls
             }
         }
         /// <summary>
-        /// The indicator and header disabled colours default to the grid's BackColor as it is at
-        /// the first read.
+        /// The indicator and header disabled back colours default to the grid's BackColor as it is
+        /// at the first read.
         /// </summary>
         [Category("StateBehaviors")]
         public Color DisableIndicatorBackColor
@@ -279,7 +281,7 @@ namespace Framework.UI.baWinControls
             get
             {
                 if (disableIndicatorForeColor == Color.Empty)
-                    disableIndicatorForeColor = BackColor;
+                    disableIndicatorForeColor = Color.FromKnownColor(KnownColor.GrayText);
                 return disableIndicatorForeColor;
             }
             set
@@ -307,7 +309,7 @@ namespace Framework.UI.baWinControls
             get
             {
                 if (disableHeaderForeColor == Color.Empty)
-                    disableHeaderForeColor = BackColor;
+                    disableHeaderForeColor = Color.FromKnownColor(KnownColor.GrayText);
                 return disableHeaderForeColor;
             }
             set
@@ -334,8 +336,7 @@ namespace Framework.UI.baWinControls
             }
         }
         /// <summary>
-        /// Defaults to ForeColor, like EnableAlternateForeColor. The other enabled fore colours
-        /// default to BackColor instead.
+        /// Defaults to ForeColor, like all the other enabled fore colours.
         /// </summary>
         [Category("StateBehaviors")]
         public Color EnableForeColor
@@ -394,7 +395,7 @@ namespace Framework.UI.baWinControls
             }
         }
         /// <summary>
-        /// Defaults to BackColor, not ForeColor, when never assigned.
+        /// Defaults to ForeColor, not BackColor, when never assigned.
         /// </summary>
         [Category("StateBehaviors")]
         public Color EnableSelectionForeColor
@@ -402,7 +403,7 @@ namespace Framework.UI.baWinControls
             get
             {
                 if (enableSelectionForeColor == Color.Empty)
-                    enableSelectionForeColor = BackColor;
+                    enableSelectionForeColor = ForeColor;
                 return enableSelectionForeColor;
             }
             set
@@ -430,7 +431,7 @@ namespace Framework.UI.baWinControls
             get
             {
                 if (enableIndicatorForeColor == Color.Empty)
-                    enableIndicatorForeColor = BackColor;
+                    enableIndicatorForeColor = ForeColor;
                 return enableIndicatorForeColor;
             }
             set
@@ -458,7 +459,7 @@ namespace Framework.UI.baWinControls
             get
             {
                 if (enableHeaderForeColor == Color.Empty)
-                    enableHeaderForeColor = BackColor;
+                    enableHeaderForeColor = ForeColor;
                 return enableHeaderForeColor;
             }
             set

@@ -36,6 +36,11 @@ namespace Framework.UI.baWinControls
       {
         try
         {
+          if (oBindingManager!=null)
+          {
+            oBindingManager.TransactionStateChanged-=new TransactionStateChangeEventHandler(oBindingManager_TransactionStateChanged);
+            if ((this.DataBindings["Text"]!=null) && (this.DataBindings["Text"].DataSource==oBindingManager)) this.DataBindings.Remove(this.DataBindings["Text"]);
+          }
           oBindingManager=value;
           Bind2DataSource(value);
           if (oBindingManager!=null)

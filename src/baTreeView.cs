@@ -46,7 +46,7 @@ namespace Framework.UI.baWinControls {
     }
     /// <summary>
     /// Defaults to BackColor as it is at the first read. That value is then kept, which matters
-    /// because the Enabled setter itself writes BackColor.
+    /// because the Enabled setter itself writes BackColor, and reads this before it does.
     /// </summary>
     new public Color EnableBackColor
     {
@@ -75,9 +75,11 @@ namespace Framework.UI.baWinControls {
       }
       set
       {
+        Color enableColor = EnableBackColor;
+
         if (value)
         {
-          if (EnableBackColor != Color.Empty) this.BackColor = EnableBackColor;
+          if (enableColor != Color.Empty) this.BackColor = enableColor;
         }
         else
         {
@@ -214,9 +216,8 @@ namespace Framework.UI.baWinControls {
     }
 
     /// <summary>
-    /// Clearing _dataProvider lets the next Binded event rebuild the tree. The manager must
-    /// implement IBindable or the cast throws, and each non-null assignment adds another Binded
-    /// handler.
+    /// Clearing _dataProvider lets the next Binded event rebuild the tree. The handlers on the
+    /// previous manager are removed first. The manager must implement IBindable or the cast throws.
     /// </summary>
     public baInterfaces.IBindingManager BindingManager {
       get {
@@ -224,6 +225,12 @@ namespace Framework.UI.baWinControls {
       }
       set {
         try {
+          if (oBindingManager != null) {
+            ((baInterfaces.IBindable)oBindingManager).Binded -= new EventHandler(baTreeView_Binded);
+            oBindingManager.TransactionStateChanging -= new TransactionStateChangeEventHandler(value_TransactionStateChanging);
+            oBindingManager.TransactionStateChanged -= new TransactionStateChangeEventHandler(value_TransactionStateChanged);
+            oBindingManager.PositionChanged -= new EventHandler(oBindingManager_PositionChanged);
+          }
           _dataProvider = null;
           oBindingManager = value;
 

@@ -23,6 +23,15 @@ namespace Framework.UI.baWinControls.Tests
             Assert.Null(manager["ParentId"]);
             manager["Name"] = "Atlases";
             Assert.Equal("Atlases", ((DataTable)manager.DataSource).Rows[0]["Name"]);
+
+            DataTable plain = new DataSet().Tables.Add("Plain");
+            plain.Columns.Add("Name", typeof(string));
+            plain.Rows.Add("Globe");
+            baBindingManager plainManager = new baBindingManager();
+            plainManager.DataSource = plain;
+            Assert.Equal("Globe", plainManager["Name"]);
+            plainManager.ClearDatasource();
+            Assert.Equal(0, plain.Rows.Count);
         }
 
         [Fact]
@@ -144,6 +153,13 @@ namespace Framework.UI.baWinControls.Tests
                 manager.TransactionState = TransactionStateKind.Confirm;
                 Assert.Equal("Songs", manager["Name"]);
                 Assert.False(box.Enabled);
+
+                baBindingManager other = Fixtures.Fetched();
+                other.Position = 3;
+                box.BindingManager = other;
+                Assert.Equal("Crime", box.Text);
+                manager.TransactionState = TransactionStateKind.Edit;
+                Assert.False(box.Enabled);
             }
         }
 
@@ -191,23 +207,37 @@ namespace Framework.UI.baWinControls.Tests
             grid.EnableBackColor = Color.White;
             grid.DisableHeaderBackColor = Color.Silver;
             grid.EnableHeaderBackColor = Color.Ivory;
+            baGrid unset = new baGrid();
 
-            using (Fixtures.Show(grid))
+            using (Fixtures.Show(grid, unset))
             {
                 grid.BindingManager = manager;
                 grid.Behaviour = ComponentUsage.Browse;
+                unset.BindingManager = manager;
+                unset.Behaviour = ComponentUsage.Browse;
                 Assert.Equal("Crime", grid.Rows[3].Cells["Name"].Value);
 
                 manager.TransactionState = TransactionStateKind.Edit;
                 Assert.False(grid.Enabled);
                 Assert.Equal(Color.Gray, grid.DefaultCellStyle.BackColor);
                 Assert.Equal(Color.Silver, grid.ColumnHeadersDefaultCellStyle.BackColor);
+                Assert.True(Readable(unset));
 
                 manager.TransactionState = TransactionStateKind.Confirm;
                 Assert.True(grid.Enabled);
                 Assert.Equal(Color.White, grid.DefaultCellStyle.BackColor);
                 Assert.Equal(Color.Ivory, grid.ColumnHeadersDefaultCellStyle.BackColor);
+                Assert.True(Readable(unset));
             }
+        }
+
+        /// <summary>No style of the grid draws its text, plain or selected, in its own background colour.</summary>
+        static bool Readable(baGrid grid)
+        {
+            foreach (DataGridViewCellStyle style in new[] { grid.DefaultCellStyle, grid.AlternatingRowsDefaultCellStyle, grid.ColumnHeadersDefaultCellStyle, grid.RowHeadersDefaultCellStyle })
+                if (style.ForeColor.ToArgb() == style.BackColor.ToArgb() || style.SelectionForeColor.ToArgb() == style.SelectionBackColor.ToArgb())
+                    return false;
+            return true;
         }
 
         [Fact]
@@ -238,7 +268,20 @@ namespace Framework.UI.baWinControls.Tests
                 Assert.Equal(Color.Gray, tree.BackColor);
                 tree.Enabled = true;
                 Assert.Equal(Color.White, tree.BackColor);
+
+                tree.BindingManager = manager;
+                manager.Bind();
+                int nodes = tree.Count;
+                manager.TransactionState = TransactionStateKind.New;
+                manager.TransactionState = TransactionStateKind.Undo;
+                Assert.Equal(nodes + 1, tree.Count);
             }
+
+            baTreeView unset = new baTreeView();
+            Color enabled = unset.BackColor;
+            unset.Enabled = false;
+            unset.Enabled = true;
+            Assert.Equal(enabled, unset.BackColor);
         }
 
         class RightClickedTree : baTreeView

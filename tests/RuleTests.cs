@@ -150,6 +150,7 @@ namespace Framework.UI.baWinControls.Tests
                 manager.TransactionState = TransactionStateKind.Find;
                 manager.TransactionState = TransactionStateKind.Undo;
                 Assert.Equal("Fiction", tree.Nodes[0].Nodes[0].Text);
+                Assert.Equal("Fiction", ((TreeNodeDatabase)tree.Nodes[0].Nodes[0]).Text);
 
                 tree.TransactionState = TransactionStateKind.Del;
                 Assert.Empty(tree.Nodes[0].Nodes);

@@ -156,7 +156,7 @@ namespace Framework.UI.baWinControls.Designer
     {
     }
     
-    public void Dispose()
+    public virtual void Dispose()
     {
       if ((bindingRelation.MasterBindingManager!=null) && (bindingRelation.Relation==RelationKind.MasterDetail || bindingRelation.Relation==RelationKind.Lookup))
       {
@@ -185,6 +185,12 @@ namespace Framework.UI.baWinControls.Designer
     private void bindingRelation_Binded(object sender, System.EventArgs e)
     {
       DetailBindingManager_PositionChanged(this, new EventArgs());
+    }
+
+    public override void Dispose()
+    {
+      bindingRelation.Binded-=new EventHandler(bindingRelation_Binded);
+      base.Dispose();
     }
 
     protected override void DetailBindingManager_PositionChanged(object sender, EventArgs e)

@@ -36,7 +36,7 @@ namespace Framework.UI.baWinControls.Designer
                     oldMasterRowID = Convert.ToInt32(bindingRelation.MasterBindingManager[bindingRelation.MasterPrimaryKey]);
                     MasterRepositioned();
 
-                    if (bindingRelation.DetailBindingManager.IsEmpty)
+                    if (bindingRelation.DetailBindingManager == null || bindingRelation.DetailBindingManager.IsEmpty)
                         bindingRelation.MasterBindingManager.TransactionState = TransactionStateKind.MoreRecords;
                     else
                         bindingRelation.MasterBindingManager.TransactionState = TransactionStateKind.RequestingSave;
