@@ -216,11 +216,11 @@ namespace Framework.UI.baWinControls
         {
             try
             {
-                DataTable oConnTest = (DataTable)this.oDataSource;
+                DataTable oTable = (DataTable)this.oDataSource;
                 int iPos;
-                if (oConnTest.Rows.Count > 0)
+                if (oTable.Rows.Count > 0)
                 {
-                    iPos = base.Find(oConnTest.PrimaryKey[0].ToString(), key);
+                    iPos = base.Find(oTable.PrimaryKey[0].ToString(), key);
                     this.Position = iPos;
                     if (iPos >= 0)
                         this.oldPosition = this.Position;
@@ -243,11 +243,11 @@ namespace Framework.UI.baWinControls
         {
             try
             {
-                DataTable oConnTest = (DataTable)this.oDataSource;
+                DataTable oTable = (DataTable)this.oDataSource;
                 int iPos;
-                if (oConnTest.Rows.Count > 0)
+                if (oTable.Rows.Count > 0)
                 {
-                    iPos = base.Find(oConnTest.PrimaryKey[0].ToString(), key);
+                    iPos = base.Find(oTable.PrimaryKey[0].ToString(), key);
                     if (iPos >= 0)
                         return true;
                     else
