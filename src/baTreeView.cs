@@ -292,13 +292,13 @@ namespace Framework.UI.baWinControls {
                     break;
                   case TransactionStateKind.Edit :
                     if (oBindingManager != null && SelectedNode != null && value != TransactionStateKind.Save) {
-                      baInterfaces.IBindingManager holdBindigManager;
+                      baInterfaces.IBindingManager holdBindingManager;
                       TreeNode holdPrevNode;
 
                       // oBindingManager is nulled so that the selection change caused by removing
                       // the node cannot call Find from OnAfterSelect. The finally block restores
                       // it even if the removal throws.
-                      holdBindigManager = this.oBindingManager;
+                      holdBindingManager = this.oBindingManager;
                       this.oBindingManager = null;
 
                       try {
@@ -309,7 +309,7 @@ namespace Framework.UI.baWinControls {
                           SelectedNode = holdPrevNode;
                       }
                       finally {
-                        this.oBindingManager = holdBindigManager;
+                        this.oBindingManager = holdBindingManager;
                       }
                     }
                     break;
