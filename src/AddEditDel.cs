@@ -182,7 +182,7 @@ namespace Framework.UI.baWinControls
         {
             get
             {
-                return (IButton)this.baAddButton;
+                return this.baAddButton;
             }
         }
 
@@ -190,7 +190,7 @@ namespace Framework.UI.baWinControls
         {
             get
             {
-                return (IButton)this.baEditButton;
+                return this.baEditButton;
             }
         }
 
@@ -198,7 +198,7 @@ namespace Framework.UI.baWinControls
         {
             get
             {
-                return (IButton)this.baDeleteButton;
+                return this.baDeleteButton;
             }
         }
 
@@ -206,7 +206,7 @@ namespace Framework.UI.baWinControls
         {
             get
             {
-                return (IButton)this.baConfirmButton;
+                return this.baConfirmButton;
             }
         }
         #endregion Implementation of the IAddEditDelete interface.

@@ -455,7 +455,7 @@ namespace Framework.UI.baWinControls
                                 else
                                 {
                                             this.EndEdit();
-                                        this.oldPosition = (int)this.Position;
+                                        this.oldPosition = this.Position;
                                 }
                                 SaveRowData(this.OriginalValue);
                                 break;
@@ -560,7 +560,7 @@ namespace Framework.UI.baWinControls
             get
             {
                 if  (
-                    		   ((DataTable)this.oDataSource != null) 
+                    		   (this.oDataSource != null) 
                             && (((DataTable)this.oDataSource).Rows != null)
                             && (this.Count > 0) 
                     ) 
