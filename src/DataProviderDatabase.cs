@@ -102,8 +102,7 @@ namespace Framework.UI.baWinControls{
       for (int i=0;i<rows.Length;i++)
       {
         DataRow row=rows[i];
-        TreeNodeDatabase tn=null;
-        tn=new TreeNodeDatabase((string)row[node_text_Field], Convert.ToInt32(row[id_Field]),Convert.ToInt32(row[parent_id_Field]));
+        TreeNodeDatabase tn=new TreeNodeDatabase((string)row[node_text_Field], Convert.ToInt32(row[id_Field]),Convert.ToInt32(row[parent_id_Field]));
         if (tn!=null) {
           col.Add(tn);
           if (_table.Select(parent_id_Field + " = " + tn.Id).Length>0) {
